@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using GenTools;
+using Xunit;
+
+namespace GenTools.Tests
+{
+    public class OptionTests
+    {
+        int marks;
+
+        static Option<int> Inc(Option<int> o) { return Option.Some(Option.ReadValue(o) + 1); }
+        static Option<int> Dbl(Option<int> o) { return Option.Some(Option.ReadValue(o) * 2); }
+        static Option<int> Neg(Option<int> o) { return Option.Some(-Option.ReadValue(o)); }
+        static Option<int> ToNone(Option<int> o) { return Option.None<int>(); }
+        static Option<int> Boom(Option<int> o) { throw new InvalidOperationException("boom"); }
+        Option<int> Mark(Option<int> o) { marks++; return o; }
+        static bool IsEven(Option<int> o) { return Option.ReadValue(o) % 2 == 0; }
+        static bool IsOdd(Option<int> o) { return !IsEven(o); }
+        static bool IsBig(Option<int> o) { return Option.ReadValue(o) > 100; }
+
+        static int Value(Option<int> o)
+        {
+            Assert.Null(o.ExOption);
+            return Option.ReadValue(o);
+        }
+
+        static FuncBranch<int> Branch(params Func<Option<int>, Option<int>>[] steps)
+        {
+            var b = new FuncBranch<int>();
+            foreach (var s in steps)
+                b.AndThen(s);
+            return b;
+        }
+
+        static List<Tuple<Func<Option<int>, bool>, Func<Option<int>, Option<int>>>> Cases()
+        {
+            var cl = Option<int>.createCaseList();
+            Option<int>.AddToCaseList(IsBig, Neg, cl);
+            Option<int>.AddToCaseList(Tuple.Create<Func<Option<int>, bool>, Func<Option<int>, Option<int>>>(IsEven, Inc), cl);
+            Option<int>.AddToCaseList(IsOdd, Dbl, cl);
+            return cl;
+        }
+
+        [Fact]
+        public void Job1_WrapAndRead()
+        {
+            int v;
+            var some = Option.Some(5);
+            Assert.True(some.MatchSome(out v));
+            Assert.Equal(5, v);
+            Assert.False(some.MatchNone());
+            Assert.Equal(OptionType.Some, some.Tag);
+            Assert.Equal(5, Option.ReadValue(some));
+
+            var none = Option.None<int>();
+            Assert.False(none.MatchSome(out v));
+            Assert.True(none.MatchNone());
+            Assert.Equal(OptionType.None, none.Tag);
+            Assert.Throws<InvalidOperationException>(() => Option.ReadValue(none));
+        }
+
+        [Fact]
+        public void Job2_Convert()
+        {
+            Func<Option<int>, Option<string>> show = o => Option.Some("n" + Option.ReadValue(o));
+            Assert.Equal("n5", Option.ReadValue(OptionConvert<int, string>.Cont(show, Option.Some(5))));
+            Assert.True(OptionConvert<int, string>.Cont(show, Option.None<int>()).MatchNone());
+
+            var failed = OptionConvert<int, string>.Cont(o => { throw new InvalidOperationException("bad"); }, Option.Some(5));
+            Assert.True(failed.MatchNone());
+            Assert.Equal("bad", failed.ExOption.Message);
+
+            var nullF = OptionConvert<int, string>.Cont(null, Option.Some(5));
+            Assert.True(nullF.MatchNone());
+            Assert.NotNull(nullF.ExOption);
+        }
+
+        [Fact]
+        public void Job3_ChainStopsAtNone()
+        {
+            Assert.Equal(8, Value(Option.Some(3).AndThen(Inc).AndThen(Dbl).Exec()));
+
+            Assert.True(Option.Some(3).AndThen(ToNone).AndThen(Mark).Exec().MatchNone());
+            Assert.Equal(0, marks);
+
+            var none = Option.None<int>();
+            Assert.Same(none, none.Exec());
+            Assert.True(Option.Some(3).Exec().MatchNone());
+        }
+
+        [Fact]
+        public void Job4_CheckWithEachOverload()
+        {
+            Assert.Equal(5, Value(Option.Some(4).AndThenCheck(IsEven, Inc, Dbl).Exec()));
+            Assert.Equal(10, Value(Option.Some(5).AndThenCheck(IsEven, Inc, Dbl).Exec()));
+            Assert.Equal(10, Value(Option.Some(4).AndThenCheck(IsEven, Branch(Inc, Dbl), Neg).Exec()));
+            Assert.Equal(11, Value(Option.Some(5).AndThenCheck(IsEven, Neg, Branch(Dbl, Inc)).Exec()));
+            Assert.Equal(-5, Value(Option.Some(4).AndThenCheck(IsEven, Branch(Inc, Neg), Branch(Dbl)).Exec()));
+            Assert.Equal(10, Value(Option.Some(5).AndThenCheck(IsEven, Branch(Inc, Neg), Branch(Dbl)).Exec()));
+        }
+
+        [Fact]
+        public void Job6_IfElseWithEachOverload()
+        {
+            Assert.Equal(5, Value(Option.Some(4).AndThenIfElse(ToNone, Inc).Exec()));
+            Assert.Equal(5, Value(Option.Some(4).AndThenIfElse(Inc, Dbl).Exec()));
+            Assert.Equal(8, Value(Option.Some(4).AndThenIfElse(Branch(Inc, ToNone), Dbl).Exec()));
+            Assert.Equal(9, Value(Option.Some(4).AndThenIfElse(ToNone, Branch(Dbl, Inc)).Exec()));
+            Assert.Equal(-4, Value(Option.Some(4).AndThenIfElse(Branch(ToNone), Branch(Neg)).Exec()));
+            Assert.Equal(10, Value(Option.Some(4).AndThenIfElse(Branch(Inc, Dbl), Branch(Neg)).Exec()));
+        }
+
+        [Fact]
+        public void Job7_SubBranch()
+        {
+            var b = new FuncBranch<int>().AndThen(Inc).AndThenCheck(IsEven, Dbl, Neg).AndThenIfElse(ToNone, Inc).AndThenCaseCheck(Cases());
+            Assert.Equal(19, Value(Option.Some(3).AndThen(b).AndThen(Inc).Exec()));
+        }
+
+        [Fact]
+        public void Job8_TraceListsStepsInOrder()
+        {
+            var trace = new List<string>();
+            var a = Option.Some(4);
+            a.TraceInfo += (s, e) => trace.Add(e.Trace);
+            Assert.Equal(-9, Value(a.AndThen(Inc).AndThen(Branch(Dbl, Neg)).AndThenCheck(IsEven, Inc, Neg).Exec()));
+            Assert.Equal(new[] { "Inc", "Dbl", "Neg", "IsEven", "Inc" }, trace);
+        }
+
+        [Fact]
+        public void Job9_ThrowingStepEndsRun()
+        {
+            var trace = new List<string>();
+            var a = Option.Some(1);
+            a.TraceInfo += (s, e) => trace.Add(e.Trace);
+            Assert.Equal("boom", a.AndThen(Inc).AndThen(Boom).AndThen(Mark).Exec().ExOption.Message);
+            Assert.Equal(new[] { "Inc", "Boom", "Exception: boom" }, trace);
+
+            Assert.Equal("boom", Option.Some(1).AndThen(Inc).AndThen(Branch(Inc, Boom, Mark)).AndThen(Mark).Exec().ExOption.Message);
+            Assert.Equal(0, marks);
+        }
+    }
+}
