@@ -372,7 +372,7 @@ namespace GenTools
             {
                 if (x.Value.McFuncDel != null)
                 {
-                    x.Value.McFuncDel.Clear();
+                    x.Value.Clear();
                 }
             }
 

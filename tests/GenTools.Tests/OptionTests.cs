@@ -90,6 +90,15 @@ namespace GenTools.Tests
         }
 
         [Fact]
+        public void Job3_ExecClearsSteps()
+        {
+            var a = Option.Some(3);
+            Assert.Equal(8, Value(a.AndThen(Inc).AndThen(Dbl).Exec()));
+            Assert.True(a.Exec().MatchNone());
+            Assert.Equal(6, Value(a.AndThen(Dbl).Exec()));
+        }
+
+        [Fact]
         public void Job4_CheckWithEachOverload()
         {
             Assert.Equal(5, Value(Option.Some(4).AndThenCheck(IsEven, Inc, Dbl).Exec()));
