@@ -182,8 +182,8 @@ namespace GenTools
                 
         /// <summary>
         /// Walks the recorded steps in order. Each entry is a kind name plus a list of (delegate,
-        /// branch Id, bookmark) triples. Success carries the result of the last case check into the
-        /// next one.
+        /// branch Id, bookmark) triples. Success tells that an entry of the current chain of
+        /// consecutive case checks already matched.
         /// </summary>
         Option<T> ExecInternal(ArrayList mymcfuncdels, Option<T> ret, ref bool Success)
         {
@@ -213,7 +213,10 @@ namespace GenTools
                     // Entries come only from FuncBranch, so this cast holds for every element it
                     // adds.
                     var x = (Tuple<string, List<Tuple<MulticastDelegate,Guid,int>>>)t;
-                  
+                    // Any other entry ends a chain of case checks.
+                    if (x.Item1 != "decideCaseCheck")
+                        Success = false;
+
                     switch (x.Item1)
                     {
                         case "AndThen":
@@ -260,10 +263,10 @@ namespace GenTools
 
                             break;
                         // Consecutive case-check entries form one chain. If an earlier entry in
-                        // the chain already matched, this entry is skipped and Success is reset.
+                        // the chain already matched, this entry is skipped and Success stays set.
                         case "decideCaseCheck":
                             if (Success == true)
-                                Success = false;
+                                break;
                             else
                             {
                                 Count = x.Item2.Count;
@@ -342,8 +345,8 @@ namespace GenTools
                 ret._exception = ex;
                 Report(@"Exception: " + ex.Message);
             }
-            // Success reflects only whether the last case check in this call matched.
-            Success = succ;
+            // A chain never reaches past this call, into the step that called it.
+            Success = false;
             return ret;
         }
 
@@ -468,9 +471,7 @@ namespace GenTools
                 }                
                 else
                 {
-                    // This check list is discarded, so the test is not stored in the entry; at run
-                    // time index 0 is this step cast as a test.
-                    _funcbranch.AddCheckPart(x.Item1);
+                    _funcbranch.AddDelegatePart(x.Item1, mylist);
                     _funcbranch.AddDelegatePart(x.Item3, mylist, "decideCaseCheck");
                 }
             }

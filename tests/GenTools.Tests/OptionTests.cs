@@ -110,6 +110,55 @@ namespace GenTools.Tests
         }
 
         [Fact]
+        public void Job5_CaseList_FirstHoldingTestWins()
+        {
+            var cl = Option<int>.createCaseList();
+            Option<int>.AddToCaseList(IsBig, Neg, cl);
+            Option<int>.AddToCaseList(IsEven, Inc, cl);
+            Assert.Equal(5, Value(Option.Some(4).AndThenCaseCheck(cl).Exec()));
+            Assert.Equal(-200, Value(Option.Some(200).AndThenCaseCheck(cl).Exec()));
+            Assert.True(Option.Some(5).AndThenCaseCheck(cl).Exec().MatchNone());
+        }
+
+        [Fact]
+        public void Job5_BranchCaseList()
+        {
+            var fl = Option<int>.createBranchCaseList();
+            Option<int>.AddToCaseList(IsBig, null, Neg, fl);
+            Option<int>.AddToCaseList(IsEven, null, Inc, fl);
+            Assert.Equal(5, Value(Option.Some(4).AndThenCaseCheck(fl).Exec()));
+            Assert.True(Option.Some(5).AndThenCaseCheck(fl).Exec().MatchNone());
+
+            Func<int, Option<int>> run = n =>
+            {
+                var bl = Option<int>.createBranchCaseList();
+                Option<int>.AddToCaseList(IsBig, Branch(Neg, Neg, Neg), null, bl);
+                Option<int>.AddToCaseList(IsEven, Branch(Inc, Inc), null, bl);
+                Option<int>.AddToCaseList(Tuple.Create<Func<Option<int>, bool>, FuncBranch<int>, Func<Option<int>, Option<int>>>(IsOdd, Branch(Dbl, Dbl), null), bl);
+                return Option.Some(n).AndThenCaseCheck(bl).Exec();
+            };
+            Assert.Equal(6, Value(run(4)));
+            Assert.Equal(20, Value(run(5)));
+            Assert.Equal(-200, Value(run(200)));
+        }
+
+        [Fact]
+        public void Job5_BranchCaseWithBothThrows()
+        {
+            var bl = Option<int>.createBranchCaseList();
+            Option<int>.AddToCaseList(IsEven, Branch(Inc), Dbl, bl);
+            Assert.Throws<Exception>(() => Option.Some(4).AndThenCaseCheck(bl));
+        }
+
+        [Fact]
+        public void Job5_LaterCaseCheckIsTriedOnItsOwn()
+        {
+            Assert.Equal(7, Value(Option.Some(4).AndThenCaseCheck(Cases()).AndThen(Inc).AndThenCaseCheck(Cases()).Exec()));
+            Assert.Equal(10, Value(Option.Some(4).AndThenCaseCheck(Cases()).AndThen(new FuncBranch<int>().AndThenCaseCheck(Cases())).Exec()));
+            Assert.Equal(10, Value(Option.Some(4).AndThen(new FuncBranch<int>().AndThenCaseCheck(Cases())).AndThenCaseCheck(Cases()).Exec()));
+        }
+
+        [Fact]
         public void Job6_IfElseWithEachOverload()
         {
             Assert.Equal(5, Value(Option.Some(4).AndThenIfElse(ToNone, Inc).Exec()));
