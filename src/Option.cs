@@ -369,7 +369,8 @@ namespace GenTools
                 return new None<T>();
             }
     
-            Option<T> res = ExecInternal(mymcfuncdels, this, ref ret);
+            // The run starts on a copy, so an exception from a step is not stored on this Option.
+            Option<T> res = ExecInternal(mymcfuncdels, new Some<T>(((Some<T>)this).Value), ref ret);
 
             foreach (var x in _funcbranches)
             {
@@ -455,7 +456,7 @@ namespace GenTools
 
                 // Each case becomes its own decideCaseCheck entry, chained through Success at run
                 // time.
-                if (x.Item2 != null && x.Item2.McFuncDel.Count > 0)
+                if (x.Item2 != null && x.Item2.McFuncDel != null && x.Item2.McFuncDel.Count > 0)
                 {
                     // The placeholder's method name matches the anchor set below, so the next
                     // tuple created receives the bookmark number.

@@ -140,6 +140,11 @@ namespace GenTools.Tests
             Assert.Equal(6, Value(run(4)));
             Assert.Equal(20, Value(run(5)));
             Assert.Equal(-200, Value(run(200)));
+
+            var el = Option<int>.createBranchCaseList();
+            Option<int>.AddToCaseList(IsBig, new FuncBranch<int>(), null, el);
+            Option<int>.AddToCaseList(IsEven, Branch(Inc), null, el);
+            Assert.Equal(5, Value(Option.Some(4).AndThenCaseCheck(el).Exec()));
         }
 
         [Fact]
@@ -194,6 +199,10 @@ namespace GenTools.Tests
             a.TraceInfo += (s, e) => trace.Add(e.Trace);
             Assert.Equal("boom", a.AndThen(Inc).AndThen(Boom).AndThen(Mark).Exec().ExOption.Message);
             Assert.Equal(new[] { "Inc", "Boom", "Exception: boom" }, trace);
+
+            var b = Option.Some(1);
+            Assert.Equal("boom", b.AndThen(Boom).Exec().ExOption.Message);
+            Assert.Equal(2, Value(b.AndThen(Inc).Exec()));
 
             Assert.Equal("boom", Option.Some(1).AndThen(Inc).AndThen(Branch(Inc, Boom, Mark)).AndThen(Mark).Exec().ExOption.Message);
             Assert.Equal(0, marks);
