@@ -43,7 +43,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job1_WrapAndRead()
+        public void WrapAndRead()
         {
             int v;
             var some = Option.Some(5);
@@ -61,7 +61,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job2_Convert()
+        public void Convert()
         {
             Func<Option<int>, Option<string>> show = o => Option.Some("n" + Option.ReadValue(o));
             Assert.Equal("n5", Option.ReadValue(OptionConvert<int, string>.Cont(show, Option.Some(5))));
@@ -77,7 +77,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job3_ChainStopsAtNone()
+        public void ChainStopsAtNone()
         {
             Assert.Equal(8, Value(Option.Some(3).AndThen(Inc).AndThen(Dbl).Exec()));
 
@@ -90,7 +90,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job3_ExecClearsSteps()
+        public void ExecClearsSteps()
         {
             var a = Option.Some(3);
             Assert.Equal(8, Value(a.AndThen(Inc).AndThen(Dbl).Exec()));
@@ -99,7 +99,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job4_CheckWithEachOverload()
+        public void CheckWithEachOverload()
         {
             Assert.Equal(5, Value(Option.Some(4).AndThenCheck(IsEven, Inc, Dbl).Exec()));
             Assert.Equal(10, Value(Option.Some(5).AndThenCheck(IsEven, Inc, Dbl).Exec()));
@@ -110,7 +110,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job5_CaseList_FirstHoldingTestWins()
+        public void CaseList_FirstHoldingTestWins()
         {
             var cl = Option<int>.createCaseList();
             Option<int>.AddToCaseList(IsBig, Neg, cl);
@@ -121,7 +121,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job5_BranchCaseList()
+        public void BranchCaseList()
         {
             var fl = Option<int>.createBranchCaseList();
             Option<int>.AddToCaseList(IsBig, null, Neg, fl);
@@ -148,7 +148,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job5_BranchCaseWithBothThrows()
+        public void BranchCaseWithBothThrows()
         {
             var bl = Option<int>.createBranchCaseList();
             Option<int>.AddToCaseList(IsEven, Branch(Inc), Dbl, bl);
@@ -156,7 +156,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job5_LaterCaseCheckIsTriedOnItsOwn()
+        public void LaterCaseCheckIsTriedOnItsOwn()
         {
             Assert.Equal(7, Value(Option.Some(4).AndThenCaseCheck(Cases()).AndThen(Inc).AndThenCaseCheck(Cases()).Exec()));
             Assert.Equal(10, Value(Option.Some(4).AndThenCaseCheck(Cases()).AndThen(new FuncBranch<int>().AndThenCaseCheck(Cases())).Exec()));
@@ -164,7 +164,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job6_IfElseWithEachOverload()
+        public void IfElseWithEachOverload()
         {
             Assert.Equal(5, Value(Option.Some(4).AndThenIfElse(ToNone, Inc).Exec()));
             Assert.Equal(5, Value(Option.Some(4).AndThenIfElse(Inc, Dbl).Exec()));
@@ -175,14 +175,14 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job7_SubBranch()
+        public void SubBranch()
         {
             var b = new FuncBranch<int>().AndThen(Inc).AndThenCheck(IsEven, Dbl, Neg).AndThenIfElse(ToNone, Inc).AndThenCaseCheck(Cases());
             Assert.Equal(19, Value(Option.Some(3).AndThen(b).AndThen(Inc).Exec()));
         }
 
         [Fact]
-        public void Job8_TraceListsStepsInOrder()
+        public void TraceListsStepsInOrder()
         {
             var trace = new List<string>();
             var a = Option.Some(4);
@@ -192,7 +192,7 @@ namespace GenTools.Tests
         }
 
         [Fact]
-        public void Job9_ThrowingStepEndsRun()
+        public void ThrowingStepEndsRun()
         {
             var trace = new List<string>();
             var a = Option.Some(1);
