@@ -119,7 +119,7 @@ namespace GenTools
         /// Runs one step. A bookmark greater than zero that exists in the list means f is only a
         /// placeholder; the matching sub-branch runs instead of f, on the same input.
         /// </summary>
-        Option<T> ExecSingle(Func<Option<T>, Option<T>> f, Option<T> ret, int Bookmark, ref bool  succes)
+        Option<T> ExecSingle(Func<Option<T>, Option<T>> f, Option<T> ret, int Bookmark, ref bool success)
         {       
 
             // A value that already carries an exception passes through untouched and is not
@@ -142,7 +142,7 @@ namespace GenTools
 
             if (_branchBookmarks.Count >= Bookmark)
             {
-                return ExecInternal(_funcbranches.Single(x => x.Key == _branchBookmarks[Bookmark - 1].Item1).Value.McFuncDel, ret, ref succes);
+                return ExecInternal(_funcbranches.Single(x => x.Key == _branchBookmarks[Bookmark - 1].Item1).Value.McFuncDel, ret, ref success);
             }
 
             return f(ret);
@@ -356,7 +356,7 @@ namespace GenTools
         /// </summary>
         public Option<T> Exec()
         {
-            bool ret = false;
+            bool success = false;
 
             if(MatchNone())
                 return this;
@@ -370,7 +370,7 @@ namespace GenTools
             }
     
             // The run starts on a copy, so an exception from a step is not stored on this Option.
-            Option<T> res = ExecInternal(mymcfuncdels, new Some<T>(((Some<T>)this).Value), ref ret);
+            Option<T> res = ExecInternal(mymcfuncdels, new Some<T>(((Some<T>)this).Value), ref success);
 
             foreach (var x in _funcbranches)
             {
