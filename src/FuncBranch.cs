@@ -133,8 +133,7 @@ namespace GenTools
 
         internal List<Tuple<MulticastDelegate, Guid, int>> getEmptyList()
         {
-            List<Tuple<MulticastDelegate, Guid, int>> mylist = new List<Tuple<MulticastDelegate, Guid, int>>();
-            return mylist;
+            return new List<Tuple<MulticastDelegate, Guid, int>>();
         }
          
         public FuncBranch<T> AndThenCheck(Func<Option<T>, bool> Check, Func<Option<T>, Option<T>> onTrue, Func<Option<T>, Option<T>> onFalse)

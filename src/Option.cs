@@ -496,7 +496,7 @@ namespace GenTools
         public Option<T> AndThenIfElse(Func<Option<T>, Option<T>> tryFirst, FuncBranch<T> tryNexts)
         {
             List<Tuple<MulticastDelegate, Guid, int>> mylist = _funcbranch.getEmptyList();
-            _funcbranch.AddDelegatePart(tryFirst,mylist,null);
+            _funcbranch.AddDelegatePart(tryFirst,mylist);
             BranchAdd(tryNexts);
             setBranchTrigger(tryNexts, mylist, "decideIfElse");
             return this;
